@@ -277,7 +277,7 @@ namespace BelveNex.BPAServer.ConfigEditor
                     txtMgtDatabase.Visibility = Visibility.Collapsed;
                     //The first time to show tooltip on top
                     StartPasswordTimer(this.txtMgtPassword);
-                    AnimateConfigPanel(pnlMgtConfiguration.Height == 0, pnlMgtConfiguration);
+                    AnimateConfigPanel(true, pnlMgtConfiguration);
                     break;
                 case -1:
                     break;
@@ -435,8 +435,8 @@ namespace BelveNex.BPAServer.ConfigEditor
                 // ServiceController throws InvalidOperationException for a service that does not
                 // exist or cannot be controlled. The warning names the service, and false tells
                 // the caller to stop its chain of restarts.
-                MessageBox.Show(string.Format(Resources.Apps.ConfigEditor.R.ErrorMessageRestartServiceStringFormat, serviceName),
-                                Resources.Apps.ConfigEditor.R.MainWindowCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(string.Format(AR.ErrorMessageRestartServiceStringFormat, serviceName),
+                                AR.MainWindowCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
             }
             return true;
@@ -680,7 +680,7 @@ namespace BelveNex.BPAServer.ConfigEditor
                 this.pnlExecConfiguration.DataContext = null;
                 AnimateConfigPanel(pnlExecConfiguration.Height == 0, pnlExecConfiguration);
             }
-            else if (btnMgtConfigure.Content.ToString() == AR.ConfigureCancel)
+            else if (((Expander)sender).Name == "MgtExpander" && btnMgtConfigure.Content.ToString() == AR.ConfigureCancel)
             {
                 //Reset to the origin setting
                 btnMgtConfigure.Content = AR.Configure;
@@ -702,7 +702,10 @@ namespace BelveNex.BPAServer.ConfigEditor
 
             //Re-setup the configuration panel if Configure button is blocked
             if (btnExecConfigure.Content.ToString() != AR.Configure)
+            {
                 SetupExecConfigPanel();
+                pnlExecConfiguration.DataContext = eServerProperties.DataBase;
+            }
         }
 
         /// <summary>
@@ -717,7 +720,10 @@ namespace BelveNex.BPAServer.ConfigEditor
 
             //Re-setup the configuration panel if Configure button is blocked
             if (btnMgtConfigure.Content.ToString() != AR.Configure)
+            {
                 SetupMgtConfigPanel();
+                pnlMgtConfiguration.DataContext = mServerProperties.DataBase;
+            }
         }
 
         /// <summary>
