@@ -43,6 +43,10 @@ namespace BelveNex.BPAServer.ConfigEditor
         /// since the panels set ClipToBounds.
         /// </summary>
         const int MAX_CONFIG_HEIGHT = 300;
+        /// <summary>
+        /// Set by OK while the services restart, so that the window closes when they are done.
+        /// </summary>
+        private bool closeAfterRestart = false;
 
         /// <summary>
         /// Initializes the member of the user interface
@@ -189,7 +193,8 @@ namespace BelveNex.BPAServer.ConfigEditor
                     }
                     catch (Exception ex)
                     {
-                        //User may opened multiple windows 
+                        // The stored string is kept, and the failure is shown.
+                        MessageBox.Show(ex.Message, AR.MainWindowCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                     // This runs after the catch, so an exception from the dialogs does not leave
                     // the window disabled.
@@ -258,7 +263,7 @@ namespace BelveNex.BPAServer.ConfigEditor
                     }
                     catch (Exception ex)
                     {
-                        //Occasional problem: NullReferenceException, user may clicked while window is open
+                        MessageBox.Show(ex.Message, AR.MainWindowCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                     this.IsEnabled = true;
                     break;
@@ -430,14 +435,19 @@ namespace BelveNex.BPAServer.ConfigEditor
                 service.Start();
                 service.WaitForStatus(ServiceControllerStatus.Running, timeout);
             }
-            catch (InvalidOperationException)
+            catch (Exception ex) when (ex is InvalidOperationException || ex is System.ServiceProcess.TimeoutException)
             {
                 // ServiceController throws InvalidOperationException for a service that does not
-                // exist or cannot be controlled. The warning names the service, and false tells
-                // the caller to stop its chain of restarts.
+                // exist or cannot be controlled, and WaitForStatus a TimeoutException when the
+                // time runs out. The warning names the service, and false tells the caller to stop
+                // its chain of restarts.
                 MessageBox.Show(string.Format(AR.ErrorMessageRestartServiceStringFormat, serviceName),
                                 AR.MainWindowCaption, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
+            }
+            finally
+            {
+                service.Dispose();
             }
             return true;
         }
@@ -445,7 +455,8 @@ namespace BelveNex.BPAServer.ConfigEditor
         /// <summary>
         /// Saves the settings to the configuration files
         /// </summary>
-        private void SaveFiles()
+        /// <returns>False when the settings could not be saved</returns>
+        private bool SaveFiles()
         {
             try
             {
@@ -560,7 +571,7 @@ namespace BelveNex.BPAServer.ConfigEditor
             {
                 MessageBox.Show(string.Format(AR.ErrorMessageSaveSettingsStringFormat, Environment.NewLine, ex.Message),
                                 AR.MainWindowCaption, MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             // The restart question is asked only after both files were written without error.
@@ -574,10 +585,11 @@ namespace BelveNex.BPAServer.ConfigEditor
                     worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundThread_RestartServicesCompleted);
                     // RunWorkerAsync returns at once and the restart runs on a pool thread.
                     // RunWorkerCompleted comes back on the UI thread, where the progress layer is
-                    // hidden.
+                    // hidden and, after OK, the window closed.
                     worker.RunWorkerAsync();
                 }
             }
+            return true;
         }
 
         /// <summary>
@@ -589,6 +601,8 @@ namespace BelveNex.BPAServer.ConfigEditor
         {
             //Stop Progress circle
             ProgressCircleShowing(false);
+            if (closeAfterRestart)
+                this.Close();
         }
 
         /// <summary>
@@ -905,8 +919,14 @@ namespace BelveNex.BPAServer.ConfigEditor
         /// <param name="e"></param>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            SaveFiles();
-            this.Close();
+            // The window stays open when saving failed, and closes only after a service restart ends.
+            if (SaveFiles())
+            {
+                if (progressLayer.Visibility == Visibility.Visible)
+                    closeAfterRestart = true;
+                else
+                    this.Close();
+            }
         }
 
         /// <summary>
