@@ -95,8 +95,8 @@ namespace BelveNex.BPAServer.ConfigEditor
         /// </summary>
         private void LoadFiles()
         {
-            ManagementServerPropertiesConstruct mServerConfig = new ManagementServerPropertiesConstruct(); ;
-            ExecutionServerPropertiesConstruct eServerConfig = new ExecutionServerPropertiesConstruct(); ;
+            ManagementServerPropertiesConstruct mServerConfig = new ManagementServerPropertiesConstruct();
+            ExecutionServerPropertiesConstruct eServerConfig = new ExecutionServerPropertiesConstruct();
 
             //Load the server settings from the configuration files
             try
@@ -173,7 +173,7 @@ namespace BelveNex.BPAServer.ConfigEditor
                             // PromptNew returns null when the user cancels, and the stored string
                             // is kept then.
                             if (_NewConnection != null)
-                                this.eServerProperties.DataBase.NewConnectionString = _NewConnection.ConnectionString.ToString();
+                                this.eServerProperties.DataBase.NewConnectionString = _NewConnection.ConnectionString;
                         }
                         else
                         {
@@ -245,7 +245,7 @@ namespace BelveNex.BPAServer.ConfigEditor
                             //Create a new connection
                             _Connection _NewConnection = (_Connection)dl.PromptNew();
                             if (_NewConnection != null)
-                                this.mServerProperties.DataBase.NewConnectionString = _NewConnection.ConnectionString.ToString();
+                                this.mServerProperties.DataBase.NewConnectionString = _NewConnection.ConnectionString;
                         }
                         else
                         {
@@ -485,8 +485,8 @@ namespace BelveNex.BPAServer.ConfigEditor
                     sNewExecConfig.ConnectionString = this.eServerProperties.DataBase.NewConnectionString;
                     // UInt16.Parse limits ports to 0–65535. An empty, non-numeric or larger value
                     // throws; the catch below reports it, and the restart prompt is skipped.
-                    sNewExecConfig.ExecutionServerPort = (int)UInt16.Parse(txtExecServerPort.Text.Trim());
-                    sNewExecConfig.InterServerPort = (int)UInt16.Parse(txtExecInterPort.Text.Trim());
+                    sNewExecConfig.ExecutionServerPort = UInt16.Parse(txtExecServerPort.Text.Trim());
+                    sNewExecConfig.InterServerPort = UInt16.Parse(txtExecInterPort.Text.Trim());
 
                     string execConfigFile = InfoManager.ServerDatabaseFolder + "\\ExecutionServer.config.xml";
                     //Before saving new setting, save the old setting for backup
@@ -553,8 +553,8 @@ namespace BelveNex.BPAServer.ConfigEditor
                         sNewMgtConfig.ConnectionString = this.mServerProperties.DataBase.NewConnectionString;
                     }
 
-                    sNewMgtConfig.ManagementServerPort = (int)UInt16.Parse(txtMgtServerPort.Text.Trim());
-                    sNewMgtConfig.InterServerPort = (int)UInt16.Parse(txtMgtInterPort.Text.Trim());
+                    sNewMgtConfig.ManagementServerPort = UInt16.Parse(txtMgtServerPort.Text.Trim());
+                    sNewMgtConfig.InterServerPort = UInt16.Parse(txtMgtInterPort.Text.Trim());
                     sNewMgtConfig.ExecutionServerHost = txtMgtExecHost.Text.Trim();
 
                     string mgtConfigFile = InfoManager.ServerDatabaseFolder + "\\ManagementServer.config.xml";
