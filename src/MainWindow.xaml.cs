@@ -312,22 +312,21 @@ namespace BelveNex.BPAServer.ConfigEditor
         /// <param name="panel">The panel to be animated</param>
         private void AnimateConfigPanel(bool showPanel, StackPanel panel)
         {
-            double maxDB = MAX_CONFIG_HEIGHT;
             // Closing takes time in proportion to the current height. At 150 of 300 the panel
             // closes in 0.25 s, and a panel already at 0 finishes at once. Opening always runs the
             // full 0.5 s from 0.
-            double animationTime = panel.Height / maxDB * 0.5;
+            double animationTime = panel.Height / MAX_CONFIG_HEIGHT * 0.5;
             Storyboard showConfigStoryboard = new Storyboard();
-            DoubleAnimation widthAnimation;
+            DoubleAnimation heightAnimation;
 
             if (showPanel)//to down
-                widthAnimation = new DoubleAnimation(0, maxDB, TimeSpan.FromSeconds(0.5), FillBehavior.HoldEnd);
+                heightAnimation = new DoubleAnimation(0, MAX_CONFIG_HEIGHT, TimeSpan.FromSeconds(0.5), FillBehavior.HoldEnd);
             else//to up
-                widthAnimation = new DoubleAnimation(panel.Height, 0, TimeSpan.FromSeconds(animationTime), FillBehavior.HoldEnd);
+                heightAnimation = new DoubleAnimation(panel.Height, 0, TimeSpan.FromSeconds(animationTime), FillBehavior.HoldEnd);
 
-            showConfigStoryboard.Children.Add(widthAnimation);
-            Storyboard.SetTarget(widthAnimation, panel);
-            Storyboard.SetTargetProperty(widthAnimation, new PropertyPath("(StackPanel.Height)"));
+            showConfigStoryboard.Children.Add(heightAnimation);
+            Storyboard.SetTarget(heightAnimation, panel);
+            Storyboard.SetTargetProperty(heightAnimation, new PropertyPath("(StackPanel.Height)"));
             showConfigStoryboard.Begin();
             if (showPanel)
             {
