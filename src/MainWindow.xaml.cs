@@ -412,7 +412,7 @@ namespace BelveNex.BPAServer.ConfigEditor
             ServiceController service = new ServiceController(serviceName);
             try
             {
-                int millisec1 = Environment.TickCount;
+                int startMilliseconds = Environment.TickCount;
                 TimeSpan timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds);
 
                 // Stop is skipped when the service is already stopped or stopping, but the wait
@@ -424,12 +424,12 @@ namespace BelveNex.BPAServer.ConfigEditor
                 service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
 
                 // count the rest of the timeout
-                int millisec2 = Environment.TickCount;
+                int stoppedMilliseconds = Environment.TickCount;
                 // Stop and start share one budget. With 30000 ms, a stop that takes 12000 ms
                 // leaves the start 18000 ms. Subtracting two TickCount values still gives the
                 // elapsed time across the counter's wraparound, because int subtraction wraps the
                 // same way.
-                timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds - (millisec2 - millisec1));
+                timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds - (stoppedMilliseconds - startMilliseconds));
                 
                 service.Start();
                 service.WaitForStatus(ServiceControllerStatus.Running, timeout);
