@@ -28,7 +28,7 @@ namespace BelveNex.BPAServer.ConfigEditor
         /// <summary>
         /// Loads the frames of a GIF and shows the first.
         /// </summary>
-        public void LoadSmile(byte[] gif)
+        public void LoadGif(byte[] gif)
         {
             GifBitmapDecoder decoder = new GifBitmapDecoder(new MemoryStream(gif), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             frames = decoder.Frames;

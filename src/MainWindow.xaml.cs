@@ -651,7 +651,7 @@ namespace BelveNex.BPAServer.ConfigEditor
         {
             if (show)
             {
-                progressCircle.LoadSmile(Properties.Resources.circle);
+                progressCircle.LoadGif(Properties.Resources.circle);
                 // While visible, the layer spans both grid rows with a semi-transparent fill over
                 // every control.
                 progressLayer.Visibility = Visibility.Visible;
